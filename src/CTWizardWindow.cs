@@ -607,7 +607,7 @@ namespace IXRIRIO.TWizard
         private delegate TMoveRectResult moveOutOfRectDelegate(object o, bool b);
 
 
-        internal TMoveRectResult moveOutOfRect(object a_rect, bool a_bForceOutOfScreen)
+        internal TMoveRectResult moveOutOfRect(object a_rect, bool a_bForceOutOfScreen = false)
         {
             if (a_rect == null) return TMoveRectResult.Ok;
 
