@@ -36,11 +36,11 @@ namespace IXRIRIO.TWizard.Tests
             return xml.ToString();
         }
 
-        private static string mainTable(params string[] a_extraRows)
+        private static string mainTable()
         {
-            return table("_MAIN", "Type|Value", new[] { "ToolBarIcon|tb.png", "ToolBarName|Wizards", "Icon|icon.png",
+            return table("_MAIN", "Type|Value", "ToolBarIcon|tb.png", "ToolBarName|Wizards", "Icon|icon.png",
                 "CommandName|Setup", "Order|3", "Width|600", "Height|400", "ToolBarTitle|$strToolBar", "ToolTip|Tip",
-                "Title|$strTitle", "StartPage|Start" }.Concat(a_extraRows).ToArray());
+                "Title|$strTitle", "StartPage|Start");
         }
 
         private const string c_strPageColumns = "ID|Type|Value|Condition";
@@ -153,14 +153,13 @@ namespace IXRIRIO.TWizard.Tests
         }
 
         [Theory]
-        [InlineData("", "Missing _MAIN Table!")]
-        [InlineData("main|<X><ID>0</ID><Type>Class</Type><Value>CFooPage</Value></X>", "Unknown Class Type:CFooPage in PageTable:X")]
-        [InlineData("main|<_LINKS><Link>&amp;12</Link></_LINKS>", "Missing ID Column in _LINKS Table!")]
-        [InlineData("main|<_LINKS><ID>Temp</ID></_LINKS>", "Missing Link Column in _LINKS Table!")]
-        public void faultyDefinitionsAreRefused(string a_strTables, string a_strMessage)
+        [InlineData(false, "", "Missing _MAIN Table!")]
+        [InlineData(true, "<X><ID>0</ID><Type>Class</Type><Value>CFooPage</Value></X>", "Unknown Class Type:CFooPage in PageTable:X")]
+        [InlineData(true, "<_LINKS><Link>&amp;12</Link></_LINKS>", "Missing ID Column in _LINKS Table!")]
+        [InlineData(true, "<_LINKS><ID>Temp</ID></_LINKS>", "Missing Link Column in _LINKS Table!")]
+        public void faultyDefinitionsAreRefused(bool a_bWithMain, string a_strTables, string a_strMessage)
         {
-            string strTables = a_strTables.StartsWith("main|") ? mainTable() + a_strTables.Substring(5) : a_strTables;
-            strTables += table("Start", c_strPageColumns, "0|Class|CUserPage");
+            string strTables = (a_bWithMain ? mainTable() : "") + a_strTables + table("Start", c_strPageColumns, "0|Class|CUserPage");
 
             Exception ex = Assert.ThrowsAny<Exception>(() => load(strTables));
             Assert.Equal(a_strMessage, ex.Message);
