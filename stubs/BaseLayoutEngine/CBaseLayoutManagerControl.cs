@@ -17,7 +17,8 @@ namespace IXRIRIO.BaseLayoutEngine
         protected CBaseValueResolver m_valueResolver;
         protected string m_strImageDirectory;
         /// <summary>
-        /// One condition per element, at the element's index in m_elements.
+        /// One condition per element whose entry has a Condition, at the element's index in
+        /// m_elements; an element without one is always shown.
         /// </summary>
         protected List<CConditionEvaluator> m_visibilityConditions = new List<CConditionEvaluator>();
 
@@ -61,8 +62,8 @@ namespace IXRIRIO.BaseLayoutEngine
         }
 
         /// <summary>
-        /// The element of a_entry, with its visibility condition; null when the entry is not
-        /// visual.
+        /// The element of a_entry, with its visibility condition when it has one; null when the
+        /// entry is not visual.
         /// </summary>
         protected FrameworkElement parseFrameworkElementEntry(CLayoutTableEntry a_entry, out int a_nAddChildrenCount)
         {
@@ -70,8 +71,11 @@ namespace IXRIRIO.BaseLayoutEngine
             FrameworkElement element = createFrameworkElement(a_entry, out bVolatile, out a_nAddChildrenCount);
             if (element == null)
                 return null;
-            m_elements.Add(element);
-            m_visibilityConditions.Add(new CConditionEvaluator(a_entry.condition, m_linkResolver));
+            if (!string.IsNullOrEmpty(a_entry.condition))
+            {
+                m_elements.Add(element);
+                m_visibilityConditions.Add(new CConditionEvaluator(a_entry.condition, m_linkResolver));
+            }
             if (bVolatile)
                 m_volatileElements.Add(new KeyValuePair<FrameworkElement, CLayoutTableEntry>(element, a_entry));
             return element;
@@ -119,7 +123,8 @@ namespace IXRIRIO.BaseLayoutEngine
         #region Updating
 
         /// <summary>
-        /// Shows each element whose condition holds and sets the texts that hold values again.
+        /// Shows each conditional element whose condition holds and sets the texts that hold values
+        /// again.
         /// </summary>
         public void updateContent()
         {
