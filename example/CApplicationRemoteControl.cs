@@ -23,12 +23,12 @@ namespace IXRIRIO.TWizard.Example
 
         #region events
 
-#pragma warning disable 67 // the example never raises these
+#pragma warning disable 67 // the example never raises this
+        public event EventHandler<CRebuildAllEventArgs> allChangedEvent;
+#pragma warning restore 67
         public event EventHandler<COnlineProblemEventArgs> onlineModeProblemEvent;
         public event EventHandler versionChangedEvent;
         public event EventHandler fatalCommunicationErrorEvent;
-        public event EventHandler<CRebuildAllEventArgs> allChangedEvent;
-#pragma warning restore 67
         public event EventHandler parametersRebuildAndTreeVisualsEvent;
         public event EventHandler isOnlineModeChangedEvent;
         public event EventHandler currentDirectoryChangedEvent;
@@ -55,6 +55,22 @@ namespace IXRIRIO.TWizard.Example
         internal void parametersChanged()
         {
             raise(parametersRebuildAndTreeVisualsEvent);
+        }
+
+        internal void versionChanged()
+        {
+            raise(versionChangedEvent);
+        }
+
+        internal void onlineModeProblem(COnlineProblemEventArgs.OnlineModeProblemType a_problem)
+        {
+            if (onlineModeProblemEvent != null)
+                onlineModeProblemEvent(this, new COnlineProblemEventArgs(a_problem));
+        }
+
+        internal void fatalCommunicationError()
+        {
+            raise(fatalCommunicationErrorEvent);
         }
 
         private void raise(EventHandler a_event)

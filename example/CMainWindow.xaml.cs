@@ -103,6 +103,17 @@ namespace IXRIRIO.TWizard.Example
             m_parameter.sourceUpdated();
         }
 
+        private void m_ctrlHostEventMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            string strEvent = (string)((MenuItem)e.OriginalSource).Tag;
+            if (strEvent == "versionChanged")
+                m_remoteControl.versionChanged();
+            else if (strEvent == "fatalCommunicationError")
+                m_remoteControl.fatalCommunicationError();
+            else
+                m_remoteControl.onlineModeProblem((COnlineProblemEventArgs.OnlineModeProblemType)Enum.Parse(typeof(COnlineProblemEventArgs.OnlineModeProblemType), strEvent));
+        }
+
         #endregion
     }
 }
