@@ -190,7 +190,7 @@ namespace IXRIRIO.TWizard.Tests
         }
 
         [Fact]
-        public void firstOfEqualLinkNamesWinsAndARenamedLinkIsFound()
+        public void firstOfEqualLinkNamesWinsARenamedLinkIsFoundAndAClearedOneIsLetGo()
         {
             CTWizardDataModel dataModel = load(s_strDefinition);
             int nChanges = 0;
@@ -201,6 +201,11 @@ namespace IXRIRIO.TWizard.Tests
             Assert.Equal("&13", dataModel.linksTable.linksDict["Other"].link.rawLink);
             Assert.Equal("&12", dataModel.linksTable.linksDict["Temp"].link.rawLink);
             Assert.Equal(1, nChanges);
+
+            CLinksTableEntry cleared = dataModel.linksTable.links[0];
+            dataModel.linksTable.links.Clear();
+            cleared.symbolicName = "Gone";
+            Assert.Equal(2, nChanges);
         }
 
         [Fact]

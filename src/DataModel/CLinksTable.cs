@@ -86,10 +86,16 @@ namespace IXRIRIO.TWizard.DataModel
 
         /// <summary>
         /// An edited symbolic name changes the dictionary key, so the lookup is rebuilt on every
-        /// property change of any entry.
+        /// property change of any entry. An entry cleared from the list (a Reset names no old
+        /// items) is unhooked here instead.
         /// </summary>
         void entry_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (!m_links.Contains((CLinksTableEntry)sender))
+            {
+                ((CLinksTableEntry)sender).PropertyChanged -= entry_PropertyChanged;
+                return;
+            }
             rebuildDict();
         }
         
