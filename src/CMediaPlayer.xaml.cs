@@ -51,8 +51,13 @@ namespace IXRIRIO.TWizard
         {
             InitializeComponent();
 
-            // Updates the slider from the playback position every 250 ms.
+            // Updates the slider from the playback position every 250 ms, only while the player is
+            // loaded: the constructor starts the timer, so it is stopped until the player is in the
+            // visual tree, and again whenever the player leaves it.
             m_timer = new DispatcherTimer(new TimeSpan(0, 0, 0, 0, 250), DispatcherPriority.Normal, timer_tick, this.Dispatcher);
+            m_timer.Stop();
+            Loaded += delegate { m_timer.Start(); };
+            Unloaded += delegate { m_timer.Stop(); };
         }
 
         private void timer_tick(object sender, System.EventArgs a_args)
@@ -111,8 +116,9 @@ namespace IXRIRIO.TWizard
 
         private void m_ctrlPlayButton_Click(object sender, RoutedEventArgs e)
         {
-            // Playing again after the end restarts from zero.
-            if (m_ctrlMediaElement.Position == m_ctrlMediaElement.NaturalDuration.TimeSpan)
+            // Playing again after the end restarts from zero. Before the media is opened, or
+            // after it failed, the duration has no time span.
+            if (m_ctrlMediaElement.NaturalDuration.HasTimeSpan && m_ctrlMediaElement.Position == m_ctrlMediaElement.NaturalDuration.TimeSpan)
                 m_ctrlMediaElement.Position = new TimeSpan(0,0,0);
             m_ctrlMediaElement.Play();
             state = TState.Playing;
