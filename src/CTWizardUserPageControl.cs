@@ -60,7 +60,7 @@ namespace IXRIRIO.TWizard
             if ((a_entry.layoutEntryType == DataModel.CTWizardLayoutEntryType.MediaPlayer))
             {
                 string strFile = m_valueResolver.parseText(((CLString)a_entry.Value.entryValue).rawValue);
-                if (!strFile.ToLower().StartsWith("http://"))
+                if (!strFile.ToLower().StartsWith("http://") && !strFile.ToLower().StartsWith("https://"))
                     strFile = System.IO.Path.Combine(m_strImageDirectory, strFile);
 
                 ((CMediaPlayer)a_frameworkElement).openFile(strFile);
