@@ -263,10 +263,11 @@ namespace IXRIRIO.TWizard
             string strIconFileName = m_dataModel.mainTable.icon;
 
             // The window icon is decoded eagerly from the stream before the stream is closed.
-            FileStream fs = File.OpenRead(Path.Combine(this.wizardPath, strIconFileName));
-            BitmapFrame bmp = BitmapFrame.Create(fs);
-            this.Icon = bmp;
-            fs.Close();
+            using (FileStream fs = File.OpenRead(Path.Combine(this.wizardPath, strIconFileName)))
+            {
+                BitmapFrame bmp = BitmapFrame.Create(fs, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                this.Icon = bmp;
+            }
 
             string strToolBarIconFileName = m_dataModel.mainTable.toolBarIcon;
 
